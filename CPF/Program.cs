@@ -19,6 +19,7 @@ namespace CPF
             while (structQueue.Count > 0)
             {
                 StructQueue.qStruct item = structQueue.Dequeue();
+                if (item.source == StructQueue.Sources.IModem) IModem.processResponse(item.text);
             }
         }
     }

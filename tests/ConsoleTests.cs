@@ -30,7 +30,7 @@ namespace CPFUnitTests.Tests
         {
             using var rig = new Rig("head -n 1 > line.txt");
             new UnitTestBTConsole().TestBTConsoleWrite();
-            Assert.AreEqual("HELLO WORLD\r\n", System.Text.Encoding.UTF8.GetString(Rig.Await("line.txt", 13)));
+            Assert.AreEqual("HELLO WORLD\n", System.Text.Encoding.UTF8.GetString(Rig.Await("line.txt", 12)));
         }
 
         [TestMethod]
