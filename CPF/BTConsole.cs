@@ -16,7 +16,7 @@ namespace CPF
         public void OpenConsolePort()
         {
             if (consolePort != null) consolePort.Close();
-            consolePort = new SerialPort("COM1", 115200, Parity.None, 8, StopBits.One);
+            consolePort = new SerialPort("COM1", 115200);
             consolePort.Open();
             consolePort.DataReceived += new SerialDataReceivedEventHandler(DataReceived);
         }
@@ -27,9 +27,7 @@ namespace CPF
             consolePort.Write(buf, 0, buf.Length);
         }
 
-        /// <summary>
-        /// Stops reading the console so that ZMODEM and login traffic have the port.
-        /// </summary>
+        // Stops reading the console so that ZMODEM and login traffic have the port.
         public void detachEventHandler()
         {
             consolePort.DataReceived -= new SerialDataReceivedEventHandler(DataReceived);
@@ -42,16 +40,12 @@ namespace CPF
             int n = port.Read(buf, 0, buf.Length);
             for (int i = 0; i < n; i++)
             {
-                if (buf[i] != '\r' && buf[i] != '\n')
+                if (buf[i] != '\r' && buf[i] != '\n') line.Append((char)buf[i]);
+                else if (line.Length > 0)
                 {
-                    line.Append((char)buf[i]);
-                    continue;
+                    if (line[0] == '$' && EnqueueItem != null) EnqueueItem(new StructQueue.qStruct(StructQueue.Sources.BTConsole, line.ToString()));
+                    line.Length = 0;
                 }
-                if (line.Length > 0 && line[0] == '$' && EnqueueItem != null)
-                {
-                    EnqueueItem(new StructQueue.qStruct(StructQueue.Sources.BTConsole, line.ToString()));
-                }
-                line.Length = 0;
             }
         }
     }

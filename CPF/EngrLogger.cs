@@ -9,9 +9,7 @@ namespace CPF
     public static class EngrLogger
     {
         public const string logPath = "\\SD\\EngrLog.csv";
-        /// <summary>
-        /// The state table, kept for naming states in rows that record a state change.
-        /// </summary>
+        // Kept for naming states in state-change rows.
         static StateBase[] states;
 
         public static void init(StateBase[] stateTable)

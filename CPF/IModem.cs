@@ -6,25 +6,19 @@ using System.Threading;
 namespace CPF
 {
     /// <summary>
-    /// The Iridium modem on COM2. Its lines go into CPF.Program's queue and come back through
-    /// processResponse; waitForResponse sends a command and reports its reply.
+    /// The Iridium modem on COM2. Its lines reach processResponse through CPF.Program's queue.
     /// </summary>
     public static class IModem
     {
         public enum commands { SBDD2, CREG, CSQ, SBDWT, SBDIX, Hangup, RingResponse, Dial }
         public enum CallSpeed { AsynchronousUDIorRDI = 71 }
 
+        static readonly string[] atCommands = { "AT+SBDD2\r", "AT+CREG?\r", "AT+CSQ\r", "AT+SBDWT=", "AT+SBDIX\r", "ATH\r", "", "ATD" };
         public static SerialPort port;
         public static StringBuilder SBDWTMsg = new StringBuilder();
-        /// <summary>
-        /// What Dial dials after ATD.
-        /// </summary>
         public static string dialNumber;
-        /// <summary>
-        /// False while a call has the port.
-        /// </summary>
+        // False while a call has the port.
         public static bool commandMode = true;
-        const int timeout = 30000, guardTime = 1100;
         static StringBuilder line = new StringBuilder();
         static bool waiting;
         static commands pending;
@@ -34,15 +28,14 @@ namespace CPF
         public static void init()
         {
             if (port != null) return;
-            port = new SerialPort("COM2", 19200, Parity.None, 8, StopBits.One);
+            port = new SerialPort("COM2", 19200);
             port.Open();
             port.DataReceived += new SerialDataReceivedEventHandler(DataReceived);
         }
 
         /// <summary>
-        /// The first call sends the command; later calls give 0 while its reply is awaited, then 1
-        /// when it succeeded or below 0 on failure or timeout, after which the next call starts
-        /// afresh.
+        /// The first call sends the command; later calls give 0 while the reply is awaited, then 1
+        /// for success or -1 for failure or timeout, and the next call starts afresh.
         /// </summary>
         public static int waitForResponse(commands command)
         {
@@ -52,27 +45,16 @@ namespace CPF
                 pending = command;
                 result = 0;
                 moStatus = -1;
-                deadline = DateTime.Now.AddMilliseconds(timeout);
-                switch (command)
-                {
-                    case commands.SBDD2: send("AT+SBDD2\r"); break;
-                    case commands.CREG: send("AT+CREG?\r"); break;
-                    case commands.CSQ: send("AT+CSQ\r"); break;
-                    case commands.SBDWT: send("AT+SBDWT=" + SBDWTMsg.ToString()); break;
-                    case commands.SBDIX: send("AT+SBDIX\r"); break;
-                    case commands.Hangup: send("ATH\r"); break;
-                    case commands.Dial: send("ATD" + dialNumber + "\r"); break;
-                }
+                deadline = DateTime.Now.AddSeconds(30);
+                string extra = (command == commands.SBDWT) ? SBDWTMsg.ToString() : (command == commands.Dial) ? dialNumber + "\r" : "";
+                send(atCommands[(int)command] + extra);
                 return 0;
             }
             if (result == 0 && DateTime.Now > deadline) result = -1;
-            if (result != 0) waiting = false;
+            waiting = (result == 0);
             return result;
         }
 
-        /// <summary>
-        /// Takes a line that the modem sent, as CPF.Program.processStructQ hands it on.
-        /// </summary>
         public static void processResponse(string text)
         {
             if (!waiting) return;
@@ -86,15 +68,12 @@ namespace CPF
             else if (text == "ERROR" || text == "NO CARRIER" || text == "BUSY" || text == "NO ANSWER") result = -1;
         }
 
-        /// <summary>
-        /// "+++" with the guard time before and after, taking the modem from a call's data to its
-        /// commands.
-        /// </summary>
+        // "+++" between guard times: from a call's data back to commands.
         public static void sendEscapeSequence()
         {
-            Thread.Sleep(guardTime);
+            Thread.Sleep(1100);
             send("+++");
-            Thread.Sleep(guardTime);
+            Thread.Sleep(1100);
         }
 
         public static void SelectBearerServiceType(CallSpeed speed)
@@ -108,9 +87,7 @@ namespace CPF
             port.Write(buf, 0, buf.Length);
         }
 
-        /// <summary>
-        /// Queues each line; after CONNECT it leaves what follows in the port for the call.
-        /// </summary>
+        // Queues each line; after CONNECT it leaves the rest in the port for the call.
         static void DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             while (commandMode && port.BytesToRead > 0)
@@ -119,10 +96,9 @@ namespace CPF
                 if (c != '\r' && c != '\n') line.Append(c);
                 else if (line.Length > 0)
                 {
-                    string text = line.ToString();
+                    commandMode = !line.ToString().StartsWith("CONNECT");
+                    Program.structQueue.Enqueue(new StructQueue.qStruct(StructQueue.Sources.IModem, line.ToString()));
                     line.Length = 0;
-                    if (text.StartsWith("CONNECT")) commandMode = false;
-                    Program.structQueue.Enqueue(new StructQueue.qStruct(StructQueue.Sources.IModem, text));
                 }
             }
         }

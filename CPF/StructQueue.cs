@@ -30,19 +30,19 @@ namespace CPF
 
         Queue queue = new Queue();
 
-        public int Count
-        {
-            get { lock (queue) return queue.Count; }
-        }
-
         public void Enqueue(qStruct item)
         {
             lock (queue) queue.Enqueue(item);
         }
 
-        public qStruct Dequeue()
+        /// <returns>False when the queue is empty.</returns>
+        public bool Dequeue(out qStruct item)
         {
-            lock (queue) return (qStruct)queue.Dequeue();
+            lock (queue)
+            {
+                item = (queue.Count > 0) ? (qStruct)queue.Dequeue() : new qStruct();
+                return item.text != null;
+            }
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the board's MFUnitTest runner: runs each public [TestMethod] of one class in
-// declaration order, prints each result and a closing "N passed, N failed" line.
+// declaration order, printing each result and a closing "N passed, N failed" line.
 using System;
-using System.Collections;
 using System.Reflection;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -12,10 +11,8 @@ namespace MFUnitTest
         public static void RunTest(Type testClass)
         {
             object instance = Activator.CreateInstance(testClass);
-            MethodInfo[] methods = testClass.GetMethods(BindingFlags.Public | BindingFlags.Instance);
-            Array.Sort(methods, new TokenOrder());
             int passed = 0, failed = 0;
-            foreach (MethodInfo m in methods)
+            foreach (MethodInfo m in testClass.GetMethods())
             {
                 if (!m.IsDefined(typeof(TestMethodAttribute), false)) continue;
                 try
@@ -31,14 +28,6 @@ namespace MFUnitTest
                 }
             }
             Console.WriteLine(passed + " passed, " + failed + " failed");
-        }
-
-        class TokenOrder : IComparer
-        {
-            public int Compare(object a, object b)
-            {
-                return ((MethodInfo)a).MetadataToken.CompareTo(((MethodInfo)b).MetadataToken);
-            }
         }
     }
 }

@@ -13,9 +13,7 @@ namespace Microsoft.SPOT
 
 namespace Microsoft.SPOT.Hardware
 {
-    /// <summary>
-    /// Holds no member the program calls; it makes the namespace exist.
-    /// </summary>
+    // Makes the namespace exist.
     static class Cpu
     {
     }

@@ -17,4 +17,5 @@ done
 tree() { echo "$1"; for kid in $(pgrep -P "$1"); do tree "$kid"; done; }
 kill $(for pid in $pids; do tree "$pid"; done) 2>/dev/null
 wait
+rm -f COM[1-7]
 exit $rc

@@ -1,25 +1,21 @@
 #!/usr/bin/env python3
-# Stand-in for the Iridium modem (a device) on COM2, on socat's far end: AT commands with echo,
-# +CSQ, +CREG, +CBST, an SBD buffer (+SBDWT fills it, +SBDIX sends it to sbd-sent.txt in the
-# working folder, +SBDD clears it), ATD joins a call to a new login.sh on a pty, '+++' between guard
-# times returns to commands, ATH hangs up, and SIGUSR1 rings as an incoming call.
+# Stand-in for the Iridium modem (a device) on COM2: AT commands with echo, +CSQ, +CREG, +CBST, an
+# SBD buffer (+SBDWT fills it, +SBDIX sends it to sbd-sent.txt, +SBDD clears it), ATD joins a call
+# to a new login.sh on a pty, '+++' between guard times returns to commands, ATH hangs up, and
+# SIGUSR1 (pid in modem.pid) rings.
 import os, pty, re, select, signal, termios, time
 
-GUARD = 1.0
 here = os.path.dirname(os.path.abspath(__file__))
-state = {'ring': False}
-signal.signal(signal.SIGUSR1, lambda *_: state.update(ring=True))
+ring = []
+signal.signal(signal.SIGUSR1, lambda *_: ring.append(1))
+open('modem.pid', 'w').write(str(os.getpid()))
 mo, momsn, line, call, online, held, quiet = b'', 0, b'', None, False, None, time.time()
-
-
-def out(data):
-    os.write(1, data)
 
 
 def command(cmd):
     global mo, momsn, call, online
     at = cmd.upper()
-    if at in (b'AT', b'ATE1') or at.startswith(b'AT+CBST='):
+    if at == b'AT' or at.startswith(b'AT+CBST='):
         return b'OK'
     if at == b'AT+CSQ':
         return b'+CSQ:5\r\n\r\nOK'
@@ -39,7 +35,7 @@ def command(cmd):
     if at in (b'ATH', b'ATH0'):
         hangup()
         return b'OK'
-    if re.fullmatch(rb'ATD[TP]?\+?[0-9]+', at) and call is None:
+    if re.fullmatch(rb'ATD[TP]?\+?[0-9]+', at) and not call:
         pid, fd = pty.fork()
         if pid == 0:
             attrs = termios.tcgetattr(0)
@@ -61,39 +57,38 @@ def hangup():
 
 
 while True:
-    fds = [0] + ([call[1]] if online else [])
-    ready = select.select(fds, [], [], 0.1)[0]
-    if state['ring']:
-        state['ring'] = False
-        out(b'\r\nRING\r\n')
-    if held and time.time() - quiet >= GUARD:
+    ready = select.select([0] + ([call[1]] if online else []), [], [], 0.1)[0]
+    if ring:
+        ring.pop()
+        os.write(1, b'\r\nRING\r\n')
+    if held and time.time() - quiet >= 1:
         held, online = None, False
-        out(b'\r\nOK\r\n')
+        os.write(1, b'\r\nOK\r\n')
     if online and call[1] in ready:
         try:
-            out(os.read(call[1], 4096))
+            os.write(1, os.read(call[1], 4096))
         except OSError:
             hangup()
-            out(b'\r\nNO CARRIER\r\n')
+            os.write(1, b'\r\nNO CARRIER\r\n')
     if 0 not in ready:
         continue
     data = os.read(0, 4096)
     if not data:
         break
     if online:
-        if held is None and data == b'+++' and time.time() - quiet >= GUARD:
+        if not held and data == b'+++' and time.time() - quiet >= 1:
             held = data
         else:
             os.write(call[1], (held or b'') + data)
             held = None
         quiet = time.time()
         continue
-    out(data)
+    os.write(1, data)
     for c in data:
         if c != 13:
             line += bytes([c])
             continue
         at = line.upper().find(b'AT')
         if at >= 0:
-            out(b'\r\n' + command(line[at:]) + b'\r\n')
+            os.write(1, b'\r\n' + command(line[at:]) + b'\r\n')
         line = b''

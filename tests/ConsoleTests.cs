@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using CPF.FileTransfer;
+using System.Threading;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace CPFUnitTests.Tests
@@ -18,11 +18,13 @@ namespace CPFUnitTests.Tests
         }
 
         [TestMethod]
-        public void MainRunsChosenClass()
+        public void MainRunsZmodemSendAndReceive()
         {
-            using var rig = new Rig("rz && sz m.bin", "m.bin", 100);
-            Rig.MakeFile("\\SD\\graph.pdf", 3000);
+            using var rig = new Rig("rz && sz far.bin", "far.bin", 40000);
+            byte[] sent = Rig.MakeFile("\\SD\\graph.pdf", 40000);
             StringAssert.Contains(Capture(() => typeof(UnitTestBTZmodem).Assembly.EntryPoint.Invoke(null, null)), "2 passed, 0 failed");
+            CollectionAssert.AreEqual(sent, File.ReadAllBytes("graph.pdf"));
+            CollectionAssert.AreEqual(rig.FarData, File.ReadAllBytes("\\SD\\far.bin"));
         }
 
         [TestMethod]
@@ -30,7 +32,8 @@ namespace CPFUnitTests.Tests
         {
             using var rig = new Rig("head -n 1 > line.txt");
             new UnitTestBTConsole().TestBTConsoleWrite();
-            Assert.AreEqual("HELLO WORLD\n", System.Text.Encoding.UTF8.GetString(Rig.Await("line.txt", 12)));
+            Thread.Sleep(1000);
+            Assert.AreEqual("HELLO WORLD\n", File.ReadAllText("line.txt"));
         }
 
         [TestMethod]
@@ -43,29 +46,20 @@ namespace CPFUnitTests.Tests
         }
 
         [TestMethod]
-        public void ZmodemSendDeliversSameBytes()
+        public void PosixSessionOverBluetooth()
         {
-            using var rig = new Rig("rz", "\\SD\\graph.pdf", 40000);
-            new UnitTestBTZmodem().TestBlueToothZmodemSend();
-            CollectionAssert.AreEqual(rig.FarData, Rig.Await("graph.pdf", 40000));
-        }
-
-        [TestMethod]
-        public void ZmodemReceiveSavesUnderPrefix()
-        {
-            using var rig = new Rig("sz far.bin", "far.bin", 40000);
-            new UnitTestBTZmodem().TestBlueToothZmodemReceive();
+            using var rig = new Rig("sh " + Rig.Stubs + "/login.sh", "home/far.bin", 30000);
+            byte[] sent = Rig.MakeFile("\\SD\\graph.pdf", 20000);
+            var test = new UnitTestPosixFileTransfer();
+            test.TestPosixBadLogin();
+            test.TestPosixZmodemSend();
+            CollectionAssert.AreEqual(sent, File.ReadAllBytes("home/graph.pdf"));
+            var session = new CPF.PosixClient.PosixSession(CPF.BTConsole.consolePort) { Username = "floatuser", Password = "<password>" };
+            Assert.AreEqual(0, session.Login());
+            Assert.AreEqual(0, session.ZModemReceiveTransaction("far.bin", "\\SD\\"));
+            Assert.AreEqual(-1, session.ZModemReceiveTransaction("missing.bin", "\\SD\\"));
+            Assert.AreEqual(0, session.Logout());
             CollectionAssert.AreEqual(rig.FarData, File.ReadAllBytes("\\SD\\far.bin"));
-        }
-
-        [TestMethod]
-        public void ZmodemReceiveFailsWhenSenderCancels()
-        {
-            using var rig = new Rig("sz missing.bin; sleep 30");
-            new CPF.BTConsole().OpenConsolePort();
-            var receiver = new ZmodemReceiver(CPF.BTConsole.consolePort, false);
-            while (receiver.doTasks()) ;
-            Assert.IsFalse(receiver.Succeeded);
         }
 
         [TestMethod]
@@ -75,7 +69,7 @@ namespace CPFUnitTests.Tests
             new UnitTestEngLogger().TestLotsOfLoggerWrites();
             string[] rows = File.ReadAllLines(CPF.EngrLogger.logPath);
             Assert.AreEqual(10, rows.Length);
-            StringAssert.Matches(rows[9], new System.Text.RegularExpressions.Regex(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3},,HELLO WORLD$"));
+            Assert.AreEqual(DateTime.Now.ToString("yyyy-MM-dd ") + ",,HELLO WORLD", rows[9].Remove(11, 12));
         }
     }
 }

@@ -12,37 +12,28 @@ namespace CPFUnitTests.Tests
     public class IridiumTests
     {
         static Rig rig;
-        static string folder;
 
         [ClassInitialize]
         public static void Start(TestContext context)
         {
             rig = new Rig("");
-            folder = Directory.GetCurrentDirectory();
             IModem.init();
         }
 
         [ClassCleanup]
         public static void Stop() => rig.Dispose();
 
-        [TestInitialize]
-        public void InFolder() => Directory.SetCurrentDirectory(folder);
+        static void Modem(string signal) => Process.Start("kill", signal + " " + File.ReadAllText("modem.pid")).WaitForExit();
 
         static int Wait(IModem.commands command)
         {
             int result;
-            while ((result = IModem.waitForResponse(command)) == 0)
-            {
-                CPF.Program.processStructQ();
-                Thread.Sleep(100);
-            }
+            while ((result = IModem.waitForResponse(command)) == 0) CPF.Program.processStructQ();
             return result;
         }
 
-        static void Modem(string signal) => Process.Start("pkill", signal + " -f stubs/modem.py").WaitForExit();
-
         [TestMethod]
-        public void IridiumCommandsSucceedAndSbdixSendsWrittenMessage()
+        public void CommandsSucceedAndSbdixSendsWrittenMessage()
         {
             var test = new UnitTestIridium();
             test.TestIridiumSBDD2();
@@ -64,6 +55,39 @@ namespace CPFUnitTests.Tests
             finally { Modem("-CONT"); }
             Thread.Sleep(500);
             CPF.Program.processStructQ();
+        }
+
+        [TestMethod]
+        public void DialUpTransferBothWays()
+        {
+            byte[] sent = Rig.MakeFile("\\SD\\graph.pdf", 20000), fetched = Rig.MakeFile("home/manifest.txt", 5000);
+            new UnitTestIridiumDDTransfer().TestIridiumDD_BidirectionalTransfer();
+            CollectionAssert.AreEqual(sent, File.ReadAllBytes("home/graph.pdf"));
+            CollectionAssert.AreEqual(fetched, File.ReadAllBytes("\\SD\\manifest.txt"));
+        }
+
+        [TestMethod]
+        public void DialWithoutConnectFails()
+        {
+            Assert.AreEqual(-1, new CPF.PosixClient.IridiumPosixSession().Connect(Encoding.UTF8.GetBytes("X")));
+        }
+
+        [TestMethod]
+        public void RudicsCallThenRing()
+        {
+            using var ring = new Timer(_ => Modem("-USR1"), null, 8000, Timeout.Infinite);
+            Assert.IsFalse(ConsoleTests.Capture(() => new UnitTestIridiumRUDICS().TestIridiumDD_BidirectionalTransfer()).Contains("No Reponse"));
+        }
+
+        [TestMethod]
+        public void StateMachineRunsTransferThenNextState()
+        {
+            File.Delete("home/graph.pdf");
+            byte[] sent = Rig.MakeFile("\\SD\\graph.pdf", 9000), fetched = Rig.MakeFile("home/manifest.txt", 7000);
+            new UnitTestFileTransferWithStateMachine().TestRUDICSwithinThread();
+            Assert.AreEqual(CPFStates.Exit, UnitTestFileTransferWithStateMachine.NextState);
+            CollectionAssert.AreEqual(sent, File.ReadAllBytes("home/graph.pdf"));
+            CollectionAssert.AreEqual(fetched, File.ReadAllBytes("\\SD\\manifest.txt"));
         }
     }
 }

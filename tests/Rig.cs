@@ -8,7 +8,7 @@ namespace CPFUnitTests.Tests
     /// <summary>stubs/devices.sh in a new working folder (the SD volume), with the console's far end.</summary>
     class Rig : IDisposable
     {
-        public static readonly string Stubs = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs"));
+        public static readonly string Stubs = Path.GetFullPath(AppContext.BaseDirectory + "../../../../stubs");
         public readonly byte[] FarData;
         readonly Process devices;
 
@@ -22,14 +22,9 @@ namespace CPFUnitTests.Tests
             for (int i = 0; i < 100 && !File.Exists("COM7"); i++) Thread.Sleep(100);
         }
 
-        public static byte[] Await(string path, int length)
-        {
-            for (int i = 0; i < 100 && !(File.Exists(path) && new FileInfo(path).Length >= length); i++) Thread.Sleep(100);
-            return File.ReadAllBytes(path);
-        }
-
         public static byte[] MakeFile(string path, int length)
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
             var data = new byte[length];
             new Random(length).NextBytes(data);
             File.WriteAllBytes(path, data);

@@ -11,36 +11,28 @@ namespace CPF.FileTransfer
     /// </summary>
     public class ZmodemReceiver
     {
-        /// <summary>
-        /// ZRINIT's ZF0: full duplex, can receive while writing to the file.
-        /// </summary>
+        // ZRINIT's ZF0: full duplex, can receive while writing to the file.
         const int canFdxOvio = 3 << 24;
         public string filePrefix = "";
         ZmodemStream z;
         bool usePrefix;
         FileStream file;
-        int pos;
+        int pos, len;
         byte[] buf = new byte[8192];
 
-        /// <summary>
-        /// Whether a file came whole and the sender ended the session.
-        /// </summary>
+        // Whether a file came whole before the sender ended the session.
         public bool Succeeded { get; private set; }
 
         public ZmodemReceiver(SerialPort port, bool usePrefix)
         {
             this.usePrefix = usePrefix;
-            z = new ZmodemStream(port, 10000);
+            z = new ZmodemStream(port);
             z.sendHeader(ZmodemStream.ZRINIT, canFdxOvio);
         }
 
-        /// <summary>
-        /// Handles the sender's next header.
-        /// </summary>
-        /// <returns>True while the transfer goes on.</returns>
+        // Handles the sender's next header; true while the transfer goes on.
         public bool doTasks()
         {
-            int len;
             switch (z.readHeader())
             {
                 case ZmodemStream.ZRQINIT:
@@ -54,8 +46,16 @@ namespace CPF.FileTransfer
                     z.sendHeader(ZmodemStream.ZRPOS, 0);
                     return true;
                 case ZmodemStream.ZDATA:
-                    if (file != null && z.headerPos() == pos) receiveData();
-                    else z.sendHeader(ZmodemStream.ZRPOS, pos);
+                    int end = (file != null && z.headerPos() == pos) ? ZmodemStream.ZCRCG : -1;
+                    // Subpackets up to the frame's end; from a bad one, ask again.
+                    while (end == ZmodemStream.ZCRCG || end == ZmodemStream.ZCRCQ)
+                    {
+                        if ((end = z.readData(buf, out len)) < 0) break;
+                        file.Write(buf, 0, len);
+                        pos += len;
+                        if (end == ZmodemStream.ZCRCW || end == ZmodemStream.ZCRCQ) z.sendHeader(ZmodemStream.ZACK, pos);
+                    }
+                    if (end < 0) z.sendHeader(ZmodemStream.ZRPOS, pos);
                     return true;
                 case ZmodemStream.ZEOF:
                     if (file == null || z.headerPos() != pos) return true;
@@ -71,26 +71,6 @@ namespace CPF.FileTransfer
             if (file != null) file.Close();
             Succeeded = false;
             return false;
-        }
-
-        /// <summary>
-        /// Writes the frame's subpackets to the file; asks again from where one went wrong.
-        /// </summary>
-        void receiveData()
-        {
-            int len, end;
-            do
-            {
-                end = z.readData(buf, out len);
-                if (end < 0)
-                {
-                    z.sendHeader(ZmodemStream.ZRPOS, pos);
-                    return;
-                }
-                file.Write(buf, 0, len);
-                pos += len;
-                if (end == ZmodemStream.ZCRCW || end == ZmodemStream.ZCRCQ) z.sendHeader(ZmodemStream.ZACK, pos);
-            } while (end == ZmodemStream.ZCRCG || end == ZmodemStream.ZCRCQ);
         }
     }
 }

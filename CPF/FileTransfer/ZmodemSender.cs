@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.IO.Ports;
 using System.Text;
@@ -16,25 +15,19 @@ namespace CPF.FileTransfer
         byte[] info;
         bool eofSent;
 
-        /// <summary>
-        /// Whether the receiver took the whole file.
-        /// </summary>
+        // Whether the receiver took the whole file.
         public bool Succeeded { get; private set; }
 
         public ZmodemSender(SerialPort port, string path)
         {
             file = new FileStream(path, FileMode.Open, FileAccess.Read);
-            long modified = (File.GetLastWriteTimeUtc(path) - new DateTime(1970, 1, 1)).Ticks / TimeSpan.TicksPerSecond;
-            info = Encoding.UTF8.GetBytes(path.Substring(path.LastIndexOf('\\') + 1) + "\0" + file.Length + " " + Convert.ToString(modified, 8) + "\0");
-            z = new ZmodemStream(port, 10000);
+            info = Encoding.UTF8.GetBytes(path.Substring(path.LastIndexOf('\\') + 1) + "\0" + file.Length + " 0\0");
+            z = new ZmodemStream(port);
             z.sendText("rz\r");
             z.sendHeader(ZmodemStream.ZRQINIT, 0);
         }
 
-        /// <summary>
-        /// Handles the receiver's next header.
-        /// </summary>
-        /// <returns>True while the transfer goes on.</returns>
+        // Handles the receiver's next header; true while the transfer goes on.
         public bool doTasks()
         {
             switch (z.readHeader())
