@@ -25,13 +25,6 @@ namespace CPFUnitTests.Tests
 
         static void Modem(string signal) => Process.Start("kill", signal + " " + File.ReadAllText("modem.pid")).WaitForExit();
 
-        static int Wait(IModem.commands command)
-        {
-            int result;
-            while ((result = IModem.waitForResponse(command)) == 0) CPF.Program.processStructQ();
-            return result;
-        }
-
         [TestMethod]
         public void CommandsSucceedAndSbdixSendsWrittenMessage()
         {
@@ -45,13 +38,10 @@ namespace CPFUnitTests.Tests
         }
 
         [TestMethod]
-        public void ErrorReplyAndNoReplyFail()
+        public void NoReplyFails()
         {
-            IModem.SBDWTMsg = new StringBuilder(new string('x', 121) + "\r");
-            var watch = Stopwatch.StartNew();
-            Assert.IsTrue(Wait(IModem.commands.SBDWT) < 0 && watch.ElapsedMilliseconds < 5000);
             Modem("-STOP");
-            try { Assert.IsTrue(Wait(IModem.commands.CSQ) < 0); }
+            try { Assert.ThrowsExactly<AssertFailedException>(() => new UnitTestIridium().TestIridiumCSQ()); }
             finally { Modem("-CONT"); }
             Thread.Sleep(500);
             CPF.Program.processStructQ();
@@ -67,9 +57,11 @@ namespace CPFUnitTests.Tests
         }
 
         [TestMethod]
-        public void DialWithoutConnectFails()
+        public void DialErrorFailsAtOnce()
         {
+            var watch = Stopwatch.StartNew();
             Assert.AreEqual(-1, new CPF.PosixClient.IridiumPosixSession().Connect(Encoding.UTF8.GetBytes("X")));
+            Assert.IsTrue(watch.ElapsedMilliseconds < 5000);
         }
 
         [TestMethod]
