@@ -9,7 +9,7 @@ namespace CPFUnitTests
     public class UnitTestBTZmodem
     {
 
-        bool runonce = false;
+        static bool runonce = false;
         static CPF.BTConsole bt;
 
 

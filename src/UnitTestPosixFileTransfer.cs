@@ -17,10 +17,9 @@ namespace CPFUnitTests
 
         #region Unit Test Methods
         /// <summary>
-        /// Per instance while bt is static; a new instance would open the port again over the same
-        /// static field.
+        /// Static like bt, so each new instance uses the port that the first one opened.
         /// </summary>
-        bool runonce = false;
+        static bool runonce = false;
         [TestMethod]
         public void TestPosixBadLogin()
         {

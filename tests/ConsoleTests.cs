@@ -52,7 +52,7 @@ namespace CPFUnitTests.Tests
             byte[] sent = Rig.MakeFile("\\SD\\graph.pdf", 20000);
             var test = new UnitTestPosixFileTransfer();
             test.TestPosixBadLogin();
-            test.TestPosixZmodemSend();
+            new UnitTestPosixFileTransfer().TestPosixZmodemSend();
             CollectionAssert.AreEqual(sent, File.ReadAllBytes("home/graph.pdf"));
             var session = new CPF.PosixClient.PosixSession(CPF.BTConsole.consolePort) { Username = "floatuser", Password = "<password>" };
             Assert.AreEqual(0, session.Login());
