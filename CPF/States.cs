@@ -1,6 +1,6 @@
 namespace CPF
 {
-    // The states that no job runs yet: each rests on StateBase's defaults.
+    // The states that no test runs yet: each rests on StateBase's defaults.
     public class InitMission : StateBase
     {
         public InitMission(string name) : base(name) { }

@@ -26,10 +26,10 @@ namespace CPFUnitTests
             buf = Encoding.UTF8.GetBytes("ARGH");
             CPF.BTConsole.consolePort.Write(buf, 0, buf.Length);
 
-            CPF.FileTransfer.ZmodemSender xmodemsend = new CPF.FileTransfer.ZmodemSender(CPF.BTConsole.consolePort, "\\SD\\graph.pdf");
+            CPF.FileTransfer.ZmodemSender zmodemsend = new CPF.FileTransfer.ZmodemSender(CPF.BTConsole.consolePort, "\\SD\\graph.pdf");
 
             // run transfer
-            while (xmodemsend.doTasks());
+            while (zmodemsend.doTasks());
 
         }
 

@@ -26,7 +26,7 @@ namespace CPFUnitTests
             InitBT();
             int result = 0;
             
-            // create an xmodem session.
+            // create a POSIX session.
             PosixSession newSession = new PosixSession(BTConsole.consolePort);
             newSession.Username = "floatuser";
             newSession.Password = "<bad-password>";   // NOTICE!!! BAD PASSWORD
@@ -76,7 +76,7 @@ namespace CPFUnitTests
             {
 
             }
-            // create an xmodem session.
+            // create a POSIX session.
             PosixSession newSession = new PosixSession(BTConsole.consolePort);
             newSession.Username = "floatuser";
             newSession.Password = "<password>";
